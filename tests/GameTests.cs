@@ -1,10 +1,12 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
+using BeltezaGames;
 using UnityEngine;
 using Xunit;
 
-// Each test starts the game scene as the example does and plays typed lines, split by ';', through it.
+// Each test starts the game scene as the example does and plays typed lines, split by ';'.
 public class GameTests
 {
     static readonly List<GameState> changes = new();
@@ -70,6 +72,12 @@ public class GameTests
         Example.Start(true);
         Assert.DoesNotContain("turnLeftBtn", Play("TurnLeftBtn_Down; tilt 0.5; wait 1"));
         Assert.Equal(2.5f, X);
+    }
+
+    [Fact]
+    public void EaseIsClampedToItsEnds()
+    {
+        Assert.Equal(new[] { 0, 0.5f, 1 }, new[] { -1, 0.5f, 2 }.Select(t => EasyType.MatchedLerpType(LerpType.EaseInOutQuart, t)));
     }
 
     [Fact]
