@@ -409,8 +409,11 @@ public class GameplayUIManager : MonoBehaviour
             yield return new WaitForSeconds(1.0f);
         }
 
-        reviveUIRect.gameObject.SetActive(false);
-        GameManager.Instance.GameOver();
+        if (reviveUIRect.gameObject.activeInHierarchy)
+        {
+            reviveUIRect.gameObject.SetActive(false);
+            GameManager.Instance.GameOver();
+        }
     }
 
     IEnumerator MovingRect(RectTransform rect, Vector2 startPos, Vector2 endPos, float movingTime)

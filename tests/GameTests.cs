@@ -118,6 +118,7 @@ public class GameTests
         Assert.True(Score > score && Collected == 1);
         Play("hit Car");
         Assert.Equal(new[] { GameState.Revive, GameState.Playing, GameState.GameOver }, changes);
+        Assert.StartsWith("Game Playing", Play("RestartBtn 0; wait 1; hit Car; wait 5.5; ReviveBtn; wait 1"));
     }
 
     [Fact]
