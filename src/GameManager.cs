@@ -40,7 +40,7 @@ public class GameManager : MonoBehaviour
         {
             bonusTime--;
             BonusScoreCount++;
-            GameplayUIManager.Instance.ScaleCorverImg();
+            GameplayUIManager.Instance.ScaleCoverImg();
         }
     }
 

@@ -282,7 +282,7 @@ public class GameplayUIManager : MonoBehaviour
         StartCoroutine(CountEarnedCoins(coins, delay));
     }
 
-    public void ScaleCorverImg()
+    public void ScaleCoverImg()
     {
         StartCoroutine(ScalingCoverImg());
     }
