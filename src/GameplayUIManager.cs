@@ -60,13 +60,13 @@ public class GameplayUIManager : MonoBehaviour
         GameManager.GameStateChanged -= GameManager_GameStateChanged;
     }
 
-    void GameManager_GameStateChanged(GameState obj)
+    void GameManager_GameStateChanged(GameState state)
     {
-        if (obj == GameState.GameOver)
+        if (state == GameState.GameOver)
         {
             ShowGameOverUI();
         }
-        else if (obj == GameState.Revive)
+        else if (state == GameState.Revive)
         {
             ReviveUIShow();
         }
